@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Reminis
+{
+    public partial class App : Application
+    {
+    }
+}
