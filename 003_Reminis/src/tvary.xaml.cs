@@ -194,7 +194,7 @@ namespace Reminis
             var imageDataList = DatabaseLoadHandler.GetRandomImages(gameId, 2, excludedSubfolderId);
             for (int i = 0; i < imageDataList.Count && i < 2; i++)
             {
-                LoadImageFromByteArray(imageDataList[i].imageData, _imageModel.Images[i + 3]);
+                LoadImageFromByteArray(imageDataList[i].Data, _imageModel.Images[i + 3]);
             }
         }
 
