@@ -62,7 +62,7 @@ public partial class Pocet : Window
     {
         InitializeComponent();
         InitializeModel();
-        _folderNameModel = new ThemeNameModel();
+        _folderNameModel ??= new ThemeNameModel();
         _folderNameModel.RandomGameSelected = randomGame;
         // The controller gets the five drop rectangles. Its mouse-move event is routed back here,
         // so the occupancy check runs before any drag step.
@@ -188,6 +188,7 @@ public partial class Pocet : Window
             return;
         }
 
+        _folderNameModel.ActualThemeName = name;
         Title = $"Počet - {name}";
 
         var imageDataList = DatabaseLoadHandler.GetImages(id);

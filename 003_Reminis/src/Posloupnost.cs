@@ -63,9 +63,7 @@ public partial class Posloupnost : Window
     {
         InitializeComponent();
         InitializeModel();
-        _folderNameModel = new ThemeNameModel();
-        // PreviousThemeName is reset to null here, after the constructor stored it.
-        _folderNameModel.PreviousThemeName = null;
+        _folderNameModel ??= new ThemeNameModel();
         _folderNameModel.RandomGameSelected = randomGame;
         _controller = new ImageBehaviorHandler(_imageModel.Rectangles);
         _controller.ImageMouseMoveEvent += Image_MouseMove;

@@ -37,7 +37,7 @@ namespace Reminis
             InitializeComponent();
             InitializeModel();
             _controller = new ImageBehaviorHandler(_imageModel.Rectangles);
-            _folderNameModel = new ThemeNameModel();
+            _folderNameModel ??= new ThemeNameModel();
             _folderNameModel.RandomGameSelected = randomGame;
             _controller.ImageMouseMoveEvent += Image_MouseMove; // přihlášení handleru
             LoadImages();

@@ -25,15 +25,12 @@ namespace Reminis
             ConstructorInit(randomGame);
         }
 
-        /// <summary>
-        /// Here _folderNameModel is assigned after ConstructorInit has already loaded the images.
-        /// </summary>
         public Tvary(string previousSubfolderName, bool randomGame)
         {
             InitializeComponent();
-            ConstructorInit(randomGame);
             _folderNameModel = new ThemeNameModel();
             _folderNameModel.PreviousThemeName = previousSubfolderName;
+            ConstructorInit(randomGame);
             LoadIcon();
         }
         /// <summary>
@@ -43,7 +40,7 @@ namespace Reminis
         private void ConstructorInit(bool randomGame)
         {
             InitializeModel();
-            _folderNameModel = new ThemeNameModel();
+            _folderNameModel ??= new ThemeNameModel();
             _folderNameModel.RandomGameSelected = randomGame;
             LoadImagesFromDatabase();
             _controller = new ImageBehaviorHandler(_imageModel.Rectangles);
@@ -163,7 +160,7 @@ namespace Reminis
                 return; // Handle invalid game ID
             }
 
-            var (subfolderId, subfolderName) = DatabaseLoadHandler.GetRandomSubfolder(gameId, null);
+            var (subfolderId, subfolderName) = DatabaseLoadHandler.GetRandomSubfolder(gameId, _folderNameModel.PreviousThemeName);
             // The name is stored before the -1 check, so ActualThemeName is set even when no theme
             // id came back.
             _folderNameModel.ActualThemeName = subfolderName;
