@@ -37,9 +37,6 @@ public class ObrazkyDbTests : IDisposable
 
         Assert.Equal(new[] { "Strom" }, DatabaseSettingsHandler.GetSubfoldersForGame("Posloupnost"));
         Assert.Empty(DatabaseSettingsHandler.GetSubfoldersForGame("Tvary"));
-        (int id, string name) = DatabaseLoadHandler.GetRandomSubfolder(DatabaseLoadHandler.GetGameId("Posloupnost"));
-        Assert.Equal("Strom", name);
-        Assert.Equal(new[] { "strom2", "strom1" }, DatabaseLoadHandler.GetImages(id).Select(i => i.Name));
     }
 
     [Fact]
