@@ -57,15 +57,14 @@ public class ObrazkyDbTests : IDisposable
     public void Tvary_DrawsExtraPicturesOnlyFromTheGamesOtherThemes()
     {
         AddTheme("Tvary", "Kruh", "mince.png", "kolo.png", "talir.png");
-        AddTheme("Tvary", "Čtverec", "okno.png", "kostka.png", "dlazdice.png");
+        AddTheme("Tvary", "Čtverec", "okno.png");
         AddTheme("Počet", "Hrušky", "hruska1.png", "hruska2.png");
         int gameId = DatabaseLoadHandler.GetGameId("Tvary");
         int kruhId = DatabaseLoadHandler.GetRandomSubfolder(gameId, "Čtverec").Item1;
 
         var extra = DatabaseLoadHandler.GetRandomImages(gameId, 2, kruhId);
 
-        Assert.Equal(2, extra.Count);
-        Assert.All(extra, i => Assert.Contains(i.Name, new[] { "okno", "kostka", "dlazdice" }));
+        Assert.Equal(new[] { "okno" }, extra.Select(i => i.Name));
     }
 
     [Fact]
