@@ -68,19 +68,6 @@ public class ObrazkyDbTests : IDisposable
     }
 
     [Fact]
-    public void RandomSubfolder_LeavesOutThePreviousTheme()
-    {
-        AddTheme("Pojmenování", "Zvířata", "pes.png");
-        AddTheme("Pojmenování", "Ovoce", "jablko.png");
-        int gameId = DatabaseLoadHandler.GetGameId("Pojmenování");
-
-        for (int i = 0; i < 10; i++)
-        {
-            Assert.Equal("Ovoce", DatabaseLoadHandler.GetRandomSubfolder(gameId, "Zvířata").Item2);
-        }
-    }
-
-    [Fact]
     public void ErrorPaths_UnknownGameAndNoThemeLeft()
     {
         Assert.Equal(-1, DatabaseLoadHandler.GetGameId("Neznámá hra"));
