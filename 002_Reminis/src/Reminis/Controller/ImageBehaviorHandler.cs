@@ -35,11 +35,11 @@ internal class ImageBehaviorHandler
                 //Maxim?ln? pozice jsou ty kde se nach?z? prav? doln? roh canvasu
                 var newX = Canvas.GetLeft(image) + e.GetPosition(MainCanvas).X - last.X;
                 // The maximum is the canvas size minus the image size, so the whole image stays
-                // inside the canvas. If the image is larger than the canvas, max is below 0 and
-                // Math.Clamp throws.
-                var maxX = MainCanvas.ActualWidth - image.Width;
+                // inside the canvas. If the image is larger than the canvas, max stays at 0 and the
+                // image is held at the top-left edge.
+                var maxX = Math.Max(0, MainCanvas.ActualWidth - image.Width);
                 var newY = Canvas.GetTop(image) + e.GetPosition(MainCanvas).Y - last.Y;
-                var maxY = MainCanvas.ActualHeight - image.Height;
+                var maxY = Math.Max(0, MainCanvas.ActualHeight - image.Height);
 
                 //Sets the image position to the current mouse position.
                 Canvas.SetLeft(image, Math.Clamp(newX, 0, maxX));
