@@ -141,18 +141,21 @@ public static class DatabaseSettingsHandler
 
             //Pozastaven? a refresh UI
             Thread.Sleep(1250); // 1000 ms = 1 sekunda
-            // These restore steps sit inside the try, so if the delete throws, the combo box stays
-            // disabled and keeps showing the status item.
-            subfolderComboBox.Items.Remove("Deleting images...");
-            // Index 0 assumes the combo box still holds at least one item after the status item is
-            // removed.
-            subfolderComboBox.SelectedIndex = 0;
-            subfolderComboBox.IsEnabled = true;
         }
         catch (Exception ex)
         {
             //Pokud se cokoliv pokaz? vyp?ne
             MessageBox.Show($"Error deleting images: {ex.Message}");
+        }
+        finally
+        {
+            // These restore steps run whether or not the delete threw, so the combo box is enabled
+            // again and no longer shows the status item.
+            subfolderComboBox.Items.Remove("Deleting images...");
+            // Index 0 assumes the combo box still holds at least one item after the status item is
+            // removed.
+            subfolderComboBox.SelectedIndex = 0;
+            subfolderComboBox.IsEnabled = true;
         }
     }
     
