@@ -28,8 +28,8 @@ public static class DatabaseSettingsHandler
             // DISTINCT gives each game name once even if it is stored in several rows.
             string query = "SELECT DISTINCT NazevHry FROM Hra;";
 
-            SQLiteCommand cmd = new SQLiteCommand(query, conn);
-            SQLiteDataReader reader = cmd.ExecuteReader();
+            using SQLiteCommand cmd = new SQLiteCommand(query, conn);
+            using SQLiteDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {
@@ -55,10 +55,10 @@ public static class DatabaseSettingsHandler
                 FROM Tema 
                 WHERE IdHry = (SELECT IdHry FROM Hra WHERE NazevHry = @selectedGame);";
 
-            SQLiteCommand cmd = new SQLiteCommand(query, conn);
+            using SQLiteCommand cmd = new SQLiteCommand(query, conn);
             cmd.Parameters.AddWithValue("@selectedGame", selectedGame);
 
-            SQLiteDataReader reader = cmd.ExecuteReader();
+            using SQLiteDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
             {
