@@ -28,15 +28,24 @@ public class ObrazkyDbTests : IDisposable
     private static void AddTheme(string game, string theme, params string[] files) =>
         DatabaseSettingsHandler.AddNewTheme(game, theme, files.ToList(), files.Select(f => new byte[] { (byte)f.Length, 1, 2 }).ToList());
 
+    /// <summary>
+    /// Counts this process's open handles on the test's obrazky.db, where Linux lists them in /proc/self/fd.
+    /// </summary>
+    private static int HandlesOnDb() => !Directory.Exists("/proc/self/fd") ? 0 :
+        Directory.GetFiles("/proc/self/fd").Count(f => new FileInfo(f).LinkTarget?.EndsWith("obrazky.db") == true);
+
     [Fact]
     public void Settings_ListsTheGames_AndStoresANewThemeUnderItsGame()
     {
         Assert.Equal(new[] { "Počet", "Posloupnost", "Pojmenování", "Tvary" }, DatabaseSettingsHandler.GetAllGames());
+        Assert.Equal(0, HandlesOnDb());
 
         AddTheme("Posloupnost", "Strom", "strom2.png", "strom1.png");
+        int handles = HandlesOnDb();
 
         Assert.Equal(new[] { "Strom" }, DatabaseSettingsHandler.GetSubfoldersForGame("Posloupnost"));
         Assert.Empty(DatabaseSettingsHandler.GetSubfoldersForGame("Tvary"));
+        Assert.True(HandlesOnDb() <= handles, "listing the themes left a handle on obrazky.db open");
     }
 
     [Fact]
